@@ -1,0 +1,30 @@
+namespace PelriFen.Core.DTO
+{
+    /// <summary>
+    /// Fields of a comment request; PostId is only sent when a comment is updated.
+    /// </summary>
+    public class CommentDto
+    {
+        public string Action { get; set; }
+
+        public string ItemId { get; set; }
+
+        public string Device { get; set; }
+
+        public string PostId { get; set; }
+
+        public string AppId { get; set; }
+
+        public string ParentId { get; set; }
+
+        public string Password { get; set; }
+
+        public string Username { get; set; }
+
+        public string UserId { get; set; }
+
+        public string Text { get; set; }
+
+        public string Style { get; set; }
+    }
+}
