@@ -130,14 +130,9 @@ namespace PelriFen.Core.ViewModel
 
         public ForumPrefix SelectedForumPrefix
         {
-            // The getter resets the stored prefix to the enum default on every read. A value set
-            // through the setter only lasts until the next read, and AddNewForumPostAsync uses
-            // whatever the field holds at that moment.
             get
             {
-                var defaultPrefix = EnumHelper.GetEnumDefault<ForumPrefix>();
-                _selectedForumPrefix = defaultPrefix;
-                return defaultPrefix;
+                return _selectedForumPrefix;
             }
             set
             {

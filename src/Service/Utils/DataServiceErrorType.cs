@@ -1,5 +1,3 @@
-using PelriFen.Core.Interfaces.Util;
-
 namespace PelriFen.Core.Service.Utils
 {
     /// <summary>

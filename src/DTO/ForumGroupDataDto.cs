@@ -1,0 +1,7 @@
+namespace PelriFen.Core.DTO
+{
+    public class ForumGroupDataDto
+    {
+        public ForumItemDataDto[] ItemData { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace PelriFen.Core.DTO
+{
+    public class NewsCategoryGroupDto
+    {
+        public NewsCategoryDto[] NewsCategories { get; set; }
+    }
+}

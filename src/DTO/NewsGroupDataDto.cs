@@ -1,0 +1,7 @@
+namespace PelriFen.Core.DTO
+{
+    public class NewsGroupDataDto
+    {
+        public NewsItemDataDto[] ItemData { get; set; }
+    }
+}

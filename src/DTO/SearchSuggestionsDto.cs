@@ -1,0 +1,7 @@
+namespace PelriFen.Core.DTO
+{
+    public class SearchSuggestionsDto
+    {
+        public string[] SearchSuggestions { get; set; }
+    }
+}

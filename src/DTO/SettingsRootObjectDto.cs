@@ -1,0 +1,7 @@
+namespace PelriFen.Core.DTO
+{
+    public class SettingsRootObjectDto
+    {
+        public SettingsDataDto Data { get; set; }
+    }
+}
