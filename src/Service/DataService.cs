@@ -675,6 +675,9 @@ namespace PelriFen.Core.Service
                 // One folder per item id is created before the JSON is written, so images for that
                 // item can later be stored under folderName\ItemId.
                 await _storageService.CreateFolderAsync($"{folderName}\\{newsItem.ItemId}", StorageTargetType.Local);
+
+                // The clone's images are pointed at that folder and downloaded for offline reading.
+                await HandleArticleImages(folderName, newsItem);
             }
 
             // Every subfolder whose name is not an id in the new list is deleted recursively, so

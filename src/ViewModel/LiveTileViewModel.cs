@@ -6,6 +6,7 @@ using PelriFen.Core.Exceptions;
 using PelriFen.Core.Interfaces.Repositories;
 using PelriFen.Core.Interfaces.Service;
 using PelriFen.Core.Model;
+using PelriFen.Core.Utils;
 using GalaSoft.MvvmLight.Views;
 using Newtonsoft.Json;
 
@@ -19,6 +20,7 @@ namespace PelriFen.Core.ViewModel
         private readonly ILiveTileRepository _liveTileRepository;
         private readonly IResourceService _resourceService;
         private readonly IDialogService _dialogService;
+        private readonly ISettingsService _settingsService;
         private LiveTileData _liveTileData;
 
         public LiveTileData LiveTileData
@@ -39,11 +41,13 @@ namespace PelriFen.Core.ViewModel
 
         public LiveTileViewModel(ILiveTileRepository liveTileRepository,
             IResourceService resourceService,
-            IDialogService dialogService)
+            IDialogService dialogService,
+            ISettingsService settingsService)
         {
             _liveTileRepository = liveTileRepository;
             _resourceService = resourceService;
             _dialogService = dialogService;
+            _settingsService = settingsService;
 
             //Commands
             GetLiveTileInfoAsyncCommand = new AsyncRelayCommand(GetLiveTileInfoAsync);
@@ -56,9 +60,10 @@ namespace PelriFen.Core.ViewModel
             IsLoading = true;
             try
             {                         
-                // The data is created empty here, with no request made. The catch blocks only
-                // apply if something inside the try throws one of these types.
-                LiveTileData = new LiveTileData();
+                // The count is of the articles newer than the newest one the reader has seen,
+                // whose timestamp the news overview stores.
+                var newestSeen = _settingsService.GetRoamingSetting(Statics.SettingsNewestArticleTimestamp, 0L);
+                LiveTileData = await _liveTileRepository.GetLiveTileInfoAsync(newestSeen);
                 IsLoading = false;
                 LoadingMessage = null;         
             }

@@ -138,21 +138,11 @@ namespace PelriFen.Core.ViewModel
         #region Methods
         private async Task GetSearchSuggestsionsAsync()
         {
-            // The suggestions are built only on the first request, and later calls keep the
-            // current filtered set.
+            // The site's suggestions are loaded only on the first request, and later calls keep
+            // the current filtered set.
             if (_allSearchSuggestions == null)
             {
-                _allSearchSuggestions = new ObservableCollection<string>(new List<string>
-                {
-                    "Windows",
-                    "Windows 10",
-                    "Windows 8.1",
-                    "Windows 8",
-                    "Apps",
-                    "Tablet",
-                    "Update", 
-                    "Windows Update"
-                });
+                _allSearchSuggestions = await _searchRepository.GetSearchSuggestionsAsync();
                 SearchSuggestions = _allSearchSuggestions;
             }
         }

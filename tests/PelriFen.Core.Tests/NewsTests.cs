@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using PelriFen.Core.Interfaces.Repositories;
@@ -25,7 +26,7 @@ namespace PelriFen.Core.Tests
                 Assert.Equal(1795252000L, host.Get<ISettingsService>().GetRoamingSetting(Statics.SettingsNewestArticleTimestamp, 0L));
                 Assert.Contains("[Tile] cleared", host.Text);
                 Assert.Null(host.Locator.NewsOverview.NewItemsCount);
-                var saved = await host.ReadWhenWrittenAsync("Local/MostRecent/mostRecent.json");
+                var saved = File.ReadAllText(await host.WaitForFileAsync("Local/MostRecent/mostRecent.json"));
                 Assert.Contains("\"1010\"", saved);
                 Assert.DoesNotContain("\"1009\"", saved);
             }

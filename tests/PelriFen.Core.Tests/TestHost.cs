@@ -74,15 +74,15 @@ namespace PelriFen.Core.Tests
         }
 
         /// <summary>
-        /// Waits for a file that the app writes without being awaited.
+        /// Waits for a file that the app writes without being awaited; gives its full path.
         /// </summary>
-        public async Task<string> ReadWhenWrittenAsync(string relativePath)
+        public async Task<string> WaitForFileAsync(string relativePath)
         {
             var path = Path.Combine(AppFolder, relativePath);
             for (var i = 0; i < 250 && !File.Exists(path); i++)
                 await Task.Delay(20);
             await Task.Delay(50);
-            return File.ReadAllText(path);
+            return path;
         }
 
         public void Dispose()
