@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using PelriFen.Core.Common;
 using PelriFen.Core.ExtensionMethods;
-using PelriFen.Core.Interfaces;
 using PelriFen.Core.Interfaces.Repositories;
 using PelriFen.Core.Interfaces.Service;
 using PelriFen.Core.Model;

@@ -31,16 +31,27 @@ namespace PelriFen.Host
             return Task.CompletedTask;
         }
 
-        public Task DeleteFolderAsync(string folderPath, StorageTargetType storageTargetType, bool recursive)
+        public async Task DeleteFolderAsync(string folderPath, StorageTargetType storageTargetType, bool recursive)
         {
             var folder = PathOf(storageTargetType, folderPath);
-            if (Directory.Exists(folder)) Directory.Delete(folder, recursive);
-            return Task.CompletedTask;
+            // A file written into the folder while it is deleted fails a try; the next one takes it.
+            for (var attempt = 1; Directory.Exists(folder); attempt++)
+            {
+                try
+                {
+                    Directory.Delete(folder, recursive);
+                }
+                catch (IOException) when (attempt < 5)
+                {
+                    await Task.Delay(10);
+                }
+            }
         }
 
         public Task WriteStringToStorageAsync(string fileName, string content, StorageTargetType storageTargetType, string folderPath)
         {
-            File.WriteAllText(CreateFileFolder(storageTargetType, folderPath, fileName), content);
+            Directory.CreateDirectory(PathOf(storageTargetType, folderPath));
+            File.WriteAllText(PathOf(storageTargetType, folderPath, fileName), content);
             return Task.CompletedTask;
         }
 
@@ -50,9 +61,13 @@ namespace PelriFen.Host
             return Task.FromResult(File.Exists(file) ? File.ReadAllText(file) : null);
         }
 
+        /// <summary>
+        /// Writes into an existing folder only, so an image that arrives after its item's folder
+        /// was deleted is not kept.
+        /// </summary>
         public Task WriteBytesToStorageAsync(string fileName, byte[] content, StorageTargetType storageTargetType, string folderPath)
         {
-            File.WriteAllBytes(CreateFileFolder(storageTargetType, folderPath, fileName), content);
+            File.WriteAllBytes(PathOf(storageTargetType, folderPath, fileName), content);
             return Task.CompletedTask;
         }
 
@@ -61,12 +76,6 @@ namespace PelriFen.Host
             var folder = PathOf(storageTargetType, folderPath);
             var names = Directory.Exists(folder) ? Directory.GetFiles(folder).Select(Path.GetFileName) : Enumerable.Empty<string>();
             return Task.FromResult(names);
-        }
-
-        private string CreateFileFolder(StorageTargetType storageTargetType, string folderPath, string fileName)
-        {
-            Directory.CreateDirectory(PathOf(storageTargetType, folderPath));
-            return PathOf(storageTargetType, folderPath, fileName);
         }
 
         /// <summary>

@@ -32,13 +32,24 @@ namespace PelriFen.Server
 
         public void Stop()
         {
-            if (_listener.IsListening) _listener.Stop();
+            if (!_listener.IsListening) return;
+            try
+            {
+                _listener.Stop();
+            }
+            catch (Exception) when (!_listener.IsListening)
+            {
+                // A response still being written when the listener stops can fail the stop
+                // after the port is already closed.
+            }
         }
 
+        /// <summary>
+        /// Stopping frees the port; closing the listener after it would open the port again.
+        /// </summary>
         public void Dispose()
         {
             Stop();
-            _listener.Close();
         }
 
         private async Task ListenAsync()
