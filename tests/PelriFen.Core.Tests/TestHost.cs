@@ -26,6 +26,11 @@ namespace PelriFen.Core.Tests
         private readonly StringWriter _text = new StringWriter();
 
         public TestHost(string dialogAnswers = "")
+            : this(new StringReader(dialogAnswers))
+        {
+        }
+
+        public TestHost(TextReader dialogAnswers)
         {
             Directory.CreateDirectory(_folder);
             DataPath = Path.Combine(_folder, "data.json");
@@ -33,10 +38,10 @@ namespace PelriFen.Core.Tests
             Server = new ApiServer(DataPath);
             Server.Start(FreePort());
             SimpleIoc.Default.Reset();
-            App = new HostApp(Server.BaseAddress, AppFolder, new StringReader(dialogAnswers), TextWriter.Synchronized(_text));
+            App = new HostApp(Server.BaseAddress, AppFolder, dialogAnswers, TextWriter.Synchronized(_text));
         }
 
-        public ApiServer Server { get; }
+        public ApiServer Server { get; private set; }
 
         public HostApp App { get; }
 
@@ -60,17 +65,42 @@ namespace PelriFen.Core.Tests
         }
 
         /// <summary>
-        /// Publishes a news item in the server's data file, as an editor would.
+        /// Changes the server's data file, as an editor would.
         /// </summary>
-        public void PublishNews(string itemId, long timestamp, string categoryId = "1")
+        public void EditData(Action<JObject> edit)
         {
             var data = JObject.Parse(File.ReadAllText(DataPath));
-            ((JArray)data["News"]).Add(new JObject
+            edit(data);
+            File.WriteAllText(DataPath, data.ToString());
+        }
+
+        public void PublishNews(string itemId, long timestamp, string categoryId = "1")
+        {
+            EditData(data => ((JArray)data["News"]).Add(new JObject
             {
                 ["ItemId"] = itemId, ["CategoryId"] = categoryId, ["Title"] = $"Published {itemId}", ["Timestamp"] = timestamp,
                 ["Content"] = "<p>new</p>"
-            });
-            File.WriteAllText(DataPath, data.ToString());
+            }));
+        }
+
+        /// <summary>
+        /// Starts the server again on its port, after it was stopped.
+        /// </summary>
+        public void RestartServer()
+        {
+            var port = new Uri(Server.BaseAddress).Port;
+            Server.Dispose();
+            Server = new ApiServer(DataPath);
+            Server.Start(port);
+        }
+
+        /// <summary>
+        /// Waits for work that the app starts without returning it.
+        /// </summary>
+        public static async Task WaitUntilAsync(Func<bool> condition)
+        {
+            for (var i = 0; i < 250 && !condition(); i++)
+                await Task.Delay(20);
         }
 
         /// <summary>
@@ -79,8 +109,7 @@ namespace PelriFen.Core.Tests
         public async Task<string> WaitForFileAsync(string relativePath)
         {
             var path = Path.Combine(AppFolder, relativePath);
-            for (var i = 0; i < 250 && !File.Exists(path); i++)
-                await Task.Delay(20);
+            await WaitUntilAsync(() => File.Exists(path));
             await Task.Delay(50);
             return path;
         }
