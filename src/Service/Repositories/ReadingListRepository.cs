@@ -33,12 +33,7 @@ namespace PelriFen.Core.Service.Repositories
             }
 
             var items = response.Response.ToList();
-            if (_readingList == null)
-            {
-                _readingList = new ObservableCollection<ArticleItemBase>(items);
-                return _readingList;
-            }
-
+            _readingList = _readingList ?? new ObservableCollection<ArticleItemBase>();
             _readingList.Clear();
             foreach (var item in items)
                 _readingList.Add(item);
