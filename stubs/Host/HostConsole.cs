@@ -29,6 +29,7 @@ namespace PelriFen.Host
         private static readonly TimeSpan WaitLimit = TimeSpan.FromSeconds(30);
         private readonly ViewModelLocator _locator;
         private readonly NavigationService _navigation;
+        private readonly PageWorkContext _context = new PageWorkContext();
         private readonly TextWriter _output;
         private ArticleItemBase _article;
         private SettingsData _settings;
@@ -54,7 +55,8 @@ namespace PelriFen.Host
         }
 
         /// <summary>
-        /// Runs one command to the end of its work and prints the page; false for quit.
+        /// Runs one command to the end of its work, with the dialogs it opens answered, and prints
+        /// the page; false for quit.
         /// </summary>
         public async Task<bool> RunCommandAsync(string line)
         {
@@ -65,8 +67,9 @@ namespace PelriFen.Host
             if (verb.Length == 0) return true;
             try
             {
-                await RunAsync(verb, rest);
+                await _context.RunAsync(() => RunAsync(verb, rest));
                 await _navigation.WhenIdleAsync();
+                await _context.WhenIdleAsync();
             }
             catch (Exception e)
             {
@@ -103,6 +106,10 @@ namespace PelriFen.Host
                     _navigation.NavigateTo(NAVIGATION_TARGET_FORUM_CATEGORY_OVERVIEW_PAGE);
                     break;
                 case "forum":
+                    // A forum is chosen on the forum list page.
+                    if (_navigation.CurrentPage != NAVIGATION_TARGET_FORUM_CATEGORY_OVERVIEW_PAGE)
+                        _navigation.NavigateTo(NAVIGATION_TARGET_FORUM_CATEGORY_OVERVIEW_PAGE);
+                    await _navigation.WhenIdleAsync();
                     await _locator.ForumCategories.GetForumCategoriesAsyncCommand.ExecuteAsync();
                     var category = Get<IForumCategoriesRepository>().GetCategoryForId(int.Parse(rest))
                         ?? throw new ArgumentException($"There is no forum {rest}.");
@@ -301,6 +308,8 @@ namespace PelriFen.Host
             var forum = _locator.ForumOverview;
             var parts = rest.Split(new[] { ' ' }, 2);
             var text = parts.ElementAtOrDefault(1)?.Split(new[] { '|' }, 2) ?? new string[0];
+            // The forum page offers its new-thread button only to a signed-in reader.
+            if (!forum.CanStartNewForumPost) throw new InvalidOperationException("Sign in first.");
             // A second try on the new-thread page keeps the thread that page holds.
             if (_navigation.CurrentPage != NAVIGATION_TARGET_FORUM_NEWPOST_PAGE)
                 forum.StartAddingNewForumPostCommand.Execute(null);
