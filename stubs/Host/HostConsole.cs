@@ -115,7 +115,6 @@ namespace PelriFen.Host
                         ?? throw new ArgumentException($"There is no forum {rest}.");
                     // Choosing the forum starts its load through the repository's event.
                     _locator.ForumCategories.SelectCategoryCommand.Execute(category);
-                    await WaitUntil(() => !forum.IsLoading);
                     break;
                 case "more":
                     var source = (_navigation.CurrentPage == NAVIGATION_TARGET_FORUM_OVERVIEW_PAGE ? forum.IncrementalArticleRepositorySource
@@ -130,7 +129,7 @@ namespace PelriFen.Host
                     await (IsNewsPage ? news.ReloadItemsAsyncCommand : ForumPageCommand(forum.ReloadItemsAsyncCommand)).ExecuteAsync();
                     break;
                 case "count":
-                    await RunAndWaitForChange(news, nameof(news.NewItemsCount), () => news.UpdateNewItemsCountCommand.Execute(null));
+                    news.UpdateNewItemsCountCommand.Execute(null);
                     break;
                 case "open":
                     Open(ItemAt(rest));
@@ -443,13 +442,6 @@ namespace PelriFen.Host
         private void PrintLoading(AsyncViewModelBase viewModel)
         {
             if (viewModel.LoadingMessage != null) _output.WriteLine($" {viewModel.LoadingMessage}");
-        }
-
-        private static async Task WaitUntil(Func<bool> condition)
-        {
-            var end = DateTime.UtcNow + WaitLimit;
-            while (!condition() && DateTime.UtcNow < end)
-                await Task.Delay(20);
         }
 
         /// <summary>
