@@ -97,8 +97,10 @@ namespace PelriFen.Core.ViewModel
             {
                 _selectedForumItem = value;
                 // Setting this property also hands the item to the repository and opens the detail
-                // page, so binding it to a list selection navigates at once.
-                SelectItem(value);
+                // page, so binding it to a list selection navigates at once. A cleared selection
+                // opens nothing.
+                if (value != null)
+                    SelectItem(value);
                 this.RaisePropertyChanged("SelectedForumItem");
             }
         }
@@ -372,13 +374,13 @@ namespace PelriFen.Core.ViewModel
                 // The start index is the current item count. For example, with 6 items shown the
                 // next request asks for items 6 to 11.
                 _incrementingTask = _forumItemRepository.LoadMoreForumItemsAsync(ForumItems.Count, _nbrOfItemsForIncrementalLoad);
-                await _incrementingTask;
+                var itms = await _incrementingTask;
 
                 // The token is not passed to the repository, so cancelling does not stop the
-                // request. It only skips marking the returned items.
-                if (!_incrementingCancelationToken.IsCancellationRequested)
+                // request. It only skips marking the returned items. A load that overlapped this
+                // one and ended first cleared the token.
+                if (_incrementingCancelationToken?.IsCancellationRequested != true)
                 {
-                    var itms = _incrementingTask.Result;
                     itms.SetIsOnReadingList(_readingList);
                 }
 

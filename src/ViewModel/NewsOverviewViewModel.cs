@@ -79,7 +79,8 @@ namespace PelriFen.Core.ViewModel
         {
             get { return _selectedNewsItem; }
             set { _selectedNewsItem = value;
-                SelectNewsItem(value);
+                if (value != null)
+                    SelectNewsItem(value);
                 RaisePropertyChanged();
             }
         }
@@ -291,8 +292,9 @@ namespace PelriFen.Core.ViewModel
             _newsItemRepository.Reset();
             IncrementalNewsRepositorySource?.Reset();
             IncrementalNewsRepositorySource?.Dispose();
-            // Reloads the same category. Because SetCurrentCategory empties NewsItems, the reuse
-            // branch in InitAsync is skipped.
+            // Reloads the same category. Because NewsItems is emptied first, the reuse branch in
+            // InitAsync is skipped.
+            NewsItems?.Clear();
             await InitAsync(CurrentCategory.Id);
         }
 
@@ -327,12 +329,11 @@ namespace PelriFen.Core.ViewModel
                 // The offset is the current count: with 12 items shown, the next request starts at
                 // 12 and asks for 6.
                 this._incrementingTask = _newsItemRepository.LoadMoreNewsItemsAsync(NewsItems.Count, _nbrOfItemsForIncrementalLoad);
-                await this._incrementingTask;
+                var itms = await this._incrementingTask;
                 // If a reload cancelled this load while it was awaited, the result is left
-                // unmarked.
-                if (!this._incrementingCancelationToken.IsCancellationRequested)
+                // unmarked. A load that overlapped this one and ended first cleared the token.
+                if (this._incrementingCancelationToken?.IsCancellationRequested != true)
                 {
-                    var itms = this._incrementingTask.Result;
                     itms.SetIsOnReadingList(this._readingList);
                 }
                 IsIncrementing = false;

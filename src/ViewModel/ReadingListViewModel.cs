@@ -101,6 +101,10 @@ namespace PelriFen.Core.ViewModel
             }
             catch (DataNotAvailableException)
             {
+                IsLoading = false;
+                LoadingMessage = null;
+                await _dialogService.ShowMessage(_resourceService.GetString("NetworkErrorMessage"), _resourceService.GetString("NetworkErrorTitle"),
+                    _resourceService.GetString("MessageButtonOk"), null);
             }
         }
 

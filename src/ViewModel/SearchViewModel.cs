@@ -91,7 +91,8 @@ namespace PelriFen.Core.ViewModel
         {
             get { return _selectedSearchItem; }
             set { _selectedSearchItem = value;
-                SelectSearchItem(value);
+                if (value != null)
+                    SelectSearchItem(value);
                 RaisePropertyChanged();
             }
         }

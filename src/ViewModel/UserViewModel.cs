@@ -231,7 +231,8 @@ namespace PelriFen.Core.ViewModel
             }
             catch (DataNotAvailableException)
             {
-                // could not connect. do nothing.
+                // Could not connect: the screen shows the signed-out header.
+                PageHeader = _defaultPageHeader;
             }
         }
 

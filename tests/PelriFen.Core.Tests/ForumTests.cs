@@ -34,8 +34,14 @@ namespace PelriFen.Core.Tests
                 Assert.Equal("Hardware & Accessories", forum.SelectedCategory.CategoryName);
                 Assert.Equal(new[] { "5001", "5002", "5003", "5004", "5005", "5006" }, forum.ForumItems.Select(i => i.ItemId));
 
+                forum.SelectedForumItem = null;
+                Assert.Equal(NavigationTarget.NAVIGATION_TARGET_FORUM_OVERVIEW_PAGE, host.App.Navigation.CurrentPage);
                 await host.RunAsync("more", "more");
                 Assert.Equal(13, forum.ForumItems.Count);
+                // Pages asked for while another is still on its way end without an error.
+                var source = (Host.IncrementalSource)forum.IncrementalArticleRepositorySource;
+                await Task.WhenAll(source.LoadMoreAsync(), source.LoadMoreAsync());
+                Assert.False(forum.IsIncrementing);
 
                 host.EditData(data => data["Threads"].First(t => (string)t["ItemId"] == "5010")["LastAuthorTimestamp"] = 1796000000);
                 await host.RunAsync("refresh");

@@ -48,6 +48,11 @@ namespace PelriFen.Core.Tests
                 Assert.Equal(12, items.Count);
                 Assert.Equal(NewestSix, items.Take(6).Select(i => i.ItemId));
                 Assert.Equal(new[] { "1009", "1004" }, new[] { items[6].ItemId, items[11].ItemId });
+
+                // Pages asked for while another is still on its way end without an error.
+                var source = (Host.IncrementalSource)host.Locator.NewsOverview.IncrementalNewsRepositorySource;
+                await Task.WhenAll(source.LoadMoreAsync(), source.LoadMoreAsync());
+                Assert.False(host.Locator.NewsOverview.IsIncrementing);
             }
         }
 
@@ -154,6 +159,8 @@ namespace PelriFen.Core.Tests
                 host.Get<INewsItemRepository>().SelectedNewsItemChanged += (sender, item) => selected = item;
                 await host.App.StartAsync();
 
+                host.Locator.NewsOverview.SelectedNewsItem = null;
+                Assert.Equal(NavigationTarget.NAVIGATION_TARGET_NEWS_OVERVIEW_PAGE, host.App.Navigation.CurrentPage);
                 await host.RunAsync("open 2");
 
                 Assert.Equal("1014", selected.ItemId);

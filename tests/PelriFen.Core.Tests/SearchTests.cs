@@ -31,6 +31,10 @@ namespace PelriFen.Core.Tests
                 Assert.Equal("the", search.Query);
                 Assert.Equal(expected.Take(6), search.SearchItems.Select(i => i.ItemId));
 
+                // A list that is emptied clears its selection, which opens nothing.
+                search.SelectedSearchItem = null;
+                Assert.Equal(NavigationTarget.NAVIGATION_TARGET_SEARCH_RESULT_PAGE, host.App.Navigation.CurrentPage);
+
                 ArticleItemBase selected = null;
                 host.Get<INewsItemRepository>().SelectedNewsItemChanged += (sender, item) => selected = item;
                 await host.RunAsync("open 1");

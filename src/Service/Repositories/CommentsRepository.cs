@@ -36,6 +36,7 @@ namespace PelriFen.Core.Service.Repositories
             // The cache is refreshed only by a successful fetch; a failed fetch throws first and
             // leaves it unchanged.
             _currentComments = commentResponse.Response;
+            CommentsReceived?.Invoke(this, _currentComments);
             return _currentComments;
         }
 

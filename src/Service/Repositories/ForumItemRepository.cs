@@ -87,10 +87,10 @@ namespace PelriFen.Core.Service.Repositories
         public async Task<ObservableCollection<ArticleItemBase>> LoadMoreForumItemsAsync(int first, int length)
         {
             // Reset cancels this source, so a page that arrives after a reset is dropped instead
-            // of appended.
+            // of appended. Overlapping loads share the field, and the first to end clears it.
             _dataCancelationToken = new CancellationTokenSource();
             DataServiceResponse<IEnumerable<ForumItemData>> forumItems = await _dataService.GetForumItemsAsync(first, length, _forumId);
-            if(_dataCancelationToken.IsCancellationRequested == false)
+            if(_dataCancelationToken?.IsCancellationRequested != true)
             {
                 if(!forumItems.IsSuccess) throw new DataNotAvailableException();
                 _allForumItems = _allForumItems.Concat(forumItems.Response);

@@ -98,9 +98,11 @@ namespace PelriFen.Core.Service.Repositories
 
         public async Task<ObservableCollection<ArticleItemBase>> LoadMoreNewsItemsAsync(int first, int length)
         {
+            // Reset cancels this source. Overlapping loads share the field, and the first to end
+            // clears it.
             _dataCancelationToken = new CancellationTokenSource();
             DataServiceResponse<IEnumerable<ArticleItemBase>> newsItems = await _dataService.GetNewsAsync(first, length, _currentCategoryId);
-            if(_dataCancelationToken.IsCancellationRequested == false)
+            if(_dataCancelationToken?.IsCancellationRequested != true)
             {
                 if(!newsItems.IsSuccess) throw new DataNotAvailableException();
                 // Offline data is never appended during paging, so cached items cannot repeat
