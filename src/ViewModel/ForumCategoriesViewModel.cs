@@ -6,6 +6,7 @@ using PelriFen.Core.Exceptions;
 using PelriFen.Core.Interfaces.Repositories;
 using PelriFen.Core.Interfaces.Service;
 using PelriFen.Core.Model;
+using PelriFen.Core.Model.Navigation;
 using GalaSoft.MvvmLight.Command;
 using IDialogService = GalaSoft.MvvmLight.Views.IDialogService;
 using PelriFen.Core.ExtensionMethods;
@@ -51,7 +52,7 @@ namespace PelriFen.Core.ViewModel
             // when the overview page opens with cat.Id.
             _forumCategoriesRepository.SetSelectedCategory(cat);
 
-            _navigationService.NavigateTo("ForumOverviewPage", cat.Id);
+            _navigationService.NavigateTo(NavigationTarget.NAVIGATION_TARGET_FORUM_OVERVIEW_PAGE, cat.Id);
         }
 
         private async Task GetForumCategoriesAsync()

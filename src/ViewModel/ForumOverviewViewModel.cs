@@ -12,6 +12,7 @@ using PelriFen.Core.Interfaces;
 using PelriFen.Core.Interfaces.Repositories;
 using PelriFen.Core.Interfaces.Service;
 using PelriFen.Core.Model;
+using PelriFen.Core.Model.Navigation;
 using PelriFen.Core.Model.Enums;
 using PelriFen.Core.Utils;
 using GalaSoft.MvvmLight;
@@ -246,7 +247,7 @@ namespace PelriFen.Core.ViewModel
             // The category and the comment user data must already be set. Otherwise reading Id or
             // UserName throws before navigation.
             NewForumThreadData = new ForumThreadData { Action = "newthread", ForumId = _selectedCategory.Id.ToString(), Username = _userRepository.CurrentCommentUserData.UserName, UserId = _userRepository.CurrentCommentUserData.UserId};
-            _navigationService.NavigateTo("ForumNewPostPage");
+            _navigationService.NavigateTo(NavigationTarget.NAVIGATION_TARGET_FORUM_NEWPOST_PAGE);
         }
 
         private void AddCategoryToStack()
@@ -399,7 +400,7 @@ namespace PelriFen.Core.ViewModel
         private void SelectItem(ArticleItemBase forumItem)
         {           
             _forumItemRepository.SetSelectedForumItem(forumItem);
-            _navigationService.NavigateTo("ArticleDetailPage");
+            _navigationService.NavigateTo(NavigationTarget.NAVIGATION_TARGET_ARTICLE_DETAIL_PAGE);
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using PelriFen.Core.ExtensionMethods;
 using PelriFen.Core.Interfaces.Repositories;
 using PelriFen.Core.Interfaces.Service;
 using PelriFen.Core.Model;
+using PelriFen.Core.Model.Navigation;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Views;
@@ -64,7 +65,7 @@ namespace PelriFen.Core.ViewModel
         private void selectCategory(Category cat)
         {
             _newsCategoriesRepository.SetSelectedCategory(cat);
-            _navigationService.NavigateTo("NewsCategoryOverviewPage", cat.Id);
+            _navigationService.NavigateTo(NavigationTarget.NAVIGATION_TARGET_NEWS_CATEGORY_OVERVIEW_PAGE, cat.Id);
         }
 
         private async Task GetNewsCategoriesAsync()

@@ -10,6 +10,7 @@ using PelriFen.Core.Interfaces;
 using PelriFen.Core.Interfaces.Repositories;
 using PelriFen.Core.Interfaces.Service;
 using PelriFen.Core.Model;
+using PelriFen.Core.Model.Navigation;
 using PelriFen.Core.Utils;
 using GalaSoft.MvvmLight.Command;
 using IDialogService = GalaSoft.MvvmLight.Views.IDialogService;
@@ -274,7 +275,7 @@ namespace PelriFen.Core.ViewModel
         private void SelectNewsItem(ArticleItemBase newsItem)
         {
             _newsItemRepository.SetSelectedNewsItem(newsItem);
-            _navigationService.NavigateTo("ArticleDetailPage");
+            _navigationService.NavigateTo(NavigationTarget.NAVIGATION_TARGET_ARTICLE_DETAIL_PAGE);
         }
 
         private async Task ReloadItemsAsync()

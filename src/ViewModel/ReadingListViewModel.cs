@@ -7,6 +7,7 @@ using PelriFen.Core.Interfaces;
 using PelriFen.Core.Interfaces.Repositories;
 using PelriFen.Core.Interfaces.Service;
 using PelriFen.Core.Model;
+using PelriFen.Core.Model.Navigation;
 using GalaSoft.MvvmLight.Command;
 using IDialogService = GalaSoft.MvvmLight.Views.IDialogService;
 
@@ -78,7 +79,7 @@ namespace PelriFen.Core.ViewModel
         private void SelectArticle(NewsItemData obj)
         {
             this._newsItemRepository.SetSelectedNewsItem(obj);
-            _navigationService.NavigateTo("ArticleDetailPage");
+            _navigationService.NavigateTo(NavigationTarget.NAVIGATION_TARGET_ARTICLE_DETAIL_PAGE);
         }
 
         private async Task InitAsync()

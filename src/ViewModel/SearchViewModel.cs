@@ -10,6 +10,7 @@ using PelriFen.Core.Interfaces;
 using PelriFen.Core.Interfaces.Repositories;
 using PelriFen.Core.Interfaces.Service;
 using PelriFen.Core.Model;
+using PelriFen.Core.Model.Navigation;
 using GalaSoft.MvvmLight.Command;
 using IDialogService = GalaSoft.MvvmLight.Views.IDialogService;
 
@@ -200,7 +201,7 @@ namespace PelriFen.Core.ViewModel
             IncrementalSearchRepositorySource?.Dispose();
             IncrementalSearchRepositorySource = null;
             SearchItems.Clear();
-            _navigationService.NavigateTo("SearchResultPage");
+            _navigationService.NavigateTo(NavigationTarget.NAVIGATION_TARGET_SEARCH_RESULT_PAGE);
             // Recorded before the request, so it stays the previous query even if this search
             // fails.
             _oldQuery = Query;
@@ -274,7 +275,7 @@ namespace PelriFen.Core.ViewModel
             ForumItemData forum = value as ForumItemData;
             if (forum != null)
                 _forumItemRepository.SetSelectedForumItem(forum);
-            _navigationService.NavigateTo("ArticleDetailPage");
+            _navigationService.NavigateTo(NavigationTarget.NAVIGATION_TARGET_ARTICLE_DETAIL_PAGE);
         }
         #endregion
     }
