@@ -251,35 +251,35 @@ namespace PelriFen.Core.Service
         /// </summary>
         private NewsItemData MapNewsItem(NewsItemDataDto dto)
         {
-            var src = new NewsItemData();
+            var dest = new NewsItemData();
 
             if (dto.IsNull())
                 return null;
 
-            src.ItemId = dto.ItemId;
+            dest.ItemId = dto.ItemId;
             // For example, "0" gives false, while "1", "" and null all give true.
-            src.IsOpen = dto.Open != "0";
-            src.ContentId = dto.ContentId;
-            src.ParentId = dto.ParentId;
-            src.Title = dto.Title;
-            src.CommentsCount = dto.Comments;
-            src.FormattedDateTime = dto.Published;
-            src.NewsPic = dto.NewsPic;
-            src.Description = dto.Description;
-            src.Content = dto.Content;
-            src.Content_Clear = dto.Content_Clear;
-            src.Author = dto.Author;
-            src.AuthorId = dto.AuthorId;
-            src.AuthorUrl = dto.AuthorUrl;
-            src.Keywords = dto.Keywords;
-            src.Timestamp = dto.Timestamp;
-            src.VideoUrl = dto.VideoUrl;
-            src.LastAuthor = dto.LastAuthor;
-            src.LastAuthorName = dto.LastAuthorName;
-            src.LastAuthorTimestamp = dto.LastAuthorTimestamp;
-            src.Weblink = dto.Weblink;
+            dest.IsOpen = dto.Open != "0";
+            dest.ContentId = dto.ContentId;
+            dest.ParentId = dto.ParentId;
+            dest.Title = dto.Title;
+            dest.CommentsCount = dto.Comments;
+            dest.FormattedDateTime = dto.Published;
+            dest.NewsPic = dto.NewsPic;
+            dest.Description = dto.Description;
+            dest.Content = dto.Content;
+            dest.Content_Clear = dto.Content_Clear;
+            dest.Author = dto.Author;
+            dest.AuthorId = dto.AuthorId;
+            dest.AuthorUrl = dto.AuthorUrl;
+            dest.Keywords = dto.Keywords;
+            dest.Timestamp = dto.Timestamp;
+            dest.VideoUrl = dto.VideoUrl;
+            dest.LastAuthor = dto.LastAuthor;
+            dest.LastAuthorName = dto.LastAuthorName;
+            dest.LastAuthorTimestamp = dto.LastAuthorTimestamp;
+            dest.Weblink = dto.Weblink;
 
-            return src;
+            return dest;
         }
 
 
@@ -289,33 +289,33 @@ namespace PelriFen.Core.Service
         /// </summary>
         private ForumItemData MapForumItem(ForumItemDataDto dto)
         {
-            var src = new ForumItemData();
+            var dest = new ForumItemData();
 
             if (dto.IsNull())
                 return null;
 
-            src.ItemId = dto.ItemId;
-            src.IsOpen = dto.Open != "0";
-            src.ContentId = dto.ContentId;
-            src.ParentId = dto.ParentId;
-            src.Title = dto.Title;
-            src.CommentsCount = dto.Comments;
-            src.FormattedDateTime = dto.Published;
-            src.NewsPic = dto.NewsPic;
-            src.Description = dto.Description;
-            src.Content = dto.Content;
-            src.Author = dto.Author;
-            src.AuthorId = dto.AuthorId;
-            src.AuthorUrl = dto.AuthorUrl;
-            src.Keywords = dto.Keywords;
-            src.Timestamp = dto.Timestamp;
-            src.VideoUrl = dto.VideoUrl;
-            src.LastAuthor = dto.LastAuthor;
-            src.LastAuthorName = dto.LastAuthorName;
-            src.LastAuthorTimestamp = dto.LastAuthorTimestamp;
-            src.Weblink = "http://www.pelrifen.example/showthread.php?t=" + dto.ContentId;
+            dest.ItemId = dto.ItemId;
+            dest.IsOpen = dto.Open != "0";
+            dest.ContentId = dto.ContentId;
+            dest.ParentId = dto.ParentId;
+            dest.Title = dto.Title;
+            dest.CommentsCount = dto.Comments;
+            dest.FormattedDateTime = dto.Published;
+            dest.NewsPic = dto.NewsPic;
+            dest.Description = dto.Description;
+            dest.Content = dto.Content;
+            dest.Author = dto.Author;
+            dest.AuthorId = dto.AuthorId;
+            dest.AuthorUrl = dto.AuthorUrl;
+            dest.Keywords = dto.Keywords;
+            dest.Timestamp = dto.Timestamp;
+            dest.VideoUrl = dto.VideoUrl;
+            dest.LastAuthor = dto.LastAuthor;
+            dest.LastAuthorName = dto.LastAuthorName;
+            dest.LastAuthorTimestamp = dto.LastAuthorTimestamp;
+            dest.Weblink = "http://www.pelrifen.example/showthread.php?t=" + dto.ContentId;
 
-            return src;
+            return dest;
         }
 
         /// <summary>
@@ -324,34 +324,34 @@ namespace PelriFen.Core.Service
         /// </summary>
         private NewsItemData MapNewsItem(ArticleItemData dto)
         {
-            var src = new NewsItemData();
+            var dest = new NewsItemData();
 
             if (dto.IsNull())
                 return null;
 
-            src.ItemId = dto.ItemId;
-            src.IsOpen = dto.Open != "0";
-            src.ContentId = dto.ContentId;
-            src.ParentId = dto.ParentId;
-            src.Title = dto.Title;
-            src.CommentsCount = dto.Comments;
-            src.FormattedDateTime = dto.Published;
-            src.NewsPic = dto.NewsPic;
-            src.Description = dto.Description;
-            src.Content = dto.Content;
-			src.Content_Clear = dto.Content_Clear;
-            src.Author = dto.Author;
-            src.AuthorId = dto.AuthorId;
-            src.AuthorUrl = dto.AuthorUrl;
-            src.Keywords = dto.Keywords;
-            src.Timestamp = dto.Timestamp;
-            src.VideoUrl = dto.VideoUrl;
-            src.LastAuthor = dto.LastAuthor;
-            src.LastAuthorName = dto.LastAuthorName;
-            src.LastAuthorTimestamp = dto.LastAuthorTimestamp;
-            src.Weblink = dto.Weblink;
+            dest.ItemId = dto.ItemId;
+            dest.IsOpen = dto.Open != "0";
+            dest.ContentId = dto.ContentId;
+            dest.ParentId = dto.ParentId;
+            dest.Title = dto.Title;
+            dest.CommentsCount = dto.Comments;
+            dest.FormattedDateTime = dto.Published;
+            dest.NewsPic = dto.NewsPic;
+            dest.Description = dto.Description;
+            dest.Content = dto.Content;
+			dest.Content_Clear = dto.Content_Clear;
+            dest.Author = dto.Author;
+            dest.AuthorId = dto.AuthorId;
+            dest.AuthorUrl = dto.AuthorUrl;
+            dest.Keywords = dto.Keywords;
+            dest.Timestamp = dto.Timestamp;
+            dest.VideoUrl = dto.VideoUrl;
+            dest.LastAuthor = dto.LastAuthor;
+            dest.LastAuthorName = dto.LastAuthorName;
+            dest.LastAuthorTimestamp = dto.LastAuthorTimestamp;
+            dest.Weblink = dto.Weblink;
 
-            return src;
+            return dest;
         }
 
         /// <summary>
@@ -360,33 +360,33 @@ namespace PelriFen.Core.Service
         /// </summary>
         private ForumItemData MapForumItem(ArticleItemData dto)
         {
-            var src = new ForumItemData();
+            var dest = new ForumItemData();
 
             if (dto.IsNull())
                 return null;
 
-            src.ItemId = dto.ItemId;
-            src.IsOpen = dto.Open != "0";
-            src.ContentId = dto.ContentId;
-            src.ParentId = dto.ParentId;
-            src.Title = dto.Title;
-            src.CommentsCount = dto.Comments;
-            src.FormattedDateTime = dto.Published;
-            src.NewsPic = dto.NewsPic;
-            src.Description = dto.Description;
-            src.Content = dto.Content;
-            src.Author = dto.Author;
-            src.AuthorId = dto.AuthorId;
-            src.AuthorUrl = dto.AuthorUrl;
-            src.Keywords = dto.Keywords;
-            src.Timestamp = dto.Timestamp;
-            src.VideoUrl = dto.VideoUrl;
-            src.LastAuthor = dto.LastAuthor;
-            src.LastAuthorName = dto.LastAuthorName;
-            src.LastAuthorTimestamp = dto.LastAuthorTimestamp;
-            src.Weblink = "http://www.pelrifen.example/showthread.php?t=" + dto.ContentId;
+            dest.ItemId = dto.ItemId;
+            dest.IsOpen = dto.Open != "0";
+            dest.ContentId = dto.ContentId;
+            dest.ParentId = dto.ParentId;
+            dest.Title = dto.Title;
+            dest.CommentsCount = dto.Comments;
+            dest.FormattedDateTime = dto.Published;
+            dest.NewsPic = dto.NewsPic;
+            dest.Description = dto.Description;
+            dest.Content = dto.Content;
+            dest.Author = dto.Author;
+            dest.AuthorId = dto.AuthorId;
+            dest.AuthorUrl = dto.AuthorUrl;
+            dest.Keywords = dto.Keywords;
+            dest.Timestamp = dto.Timestamp;
+            dest.VideoUrl = dto.VideoUrl;
+            dest.LastAuthor = dto.LastAuthor;
+            dest.LastAuthorName = dto.LastAuthorName;
+            dest.LastAuthorTimestamp = dto.LastAuthorTimestamp;
+            dest.Weblink = "http://www.pelrifen.example/showthread.php?t=" + dto.ContentId;
            
-            return src;
+            return dest;
         }
     }
 }
