@@ -12,8 +12,7 @@ namespace PelriFen.Core.ExtensionMethods
         {
             // The value is converted to UTC before subtracting so local times give the same result
             // as the matching UTC time.
-            var convertStdTimeToUnixTime = (int)Math.Truncate(value.ToUniversalTime().Subtract(new DateTime(1970,1,1,0,0,0)).TotalSeconds);
-            return convertStdTimeToUnixTime;
+            return (int)Math.Truncate(value.ToUniversalTime().Subtract(new DateTime(1970,1,1,0,0,0)).TotalSeconds);
         }
     }
 }

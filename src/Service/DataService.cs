@@ -473,9 +473,7 @@ namespace PelriFen.Core.Service
 
                 var response = await _httpClientService.PostFormUrlEncodedAsync(endpoint, registrationDto.ToUserRegistrationFormData());
 
-                var htmlAnswer = response.Content;
-
-                return new DataServiceResponse<string>(htmlAnswer);
+                return new DataServiceResponse<string>(response.Content);
             });
 
             return result;

@@ -17,8 +17,7 @@ namespace PelriFen.Core.Service
         {
             // Select is deferred, so the mapping runs each time the result is enumerated, and each
             // enumeration yields new Category objects.
-            var categories = dtos.Select(c => new Category {CategoryName = c.Category, Id = c.Id});
-            return categories;
+            return dtos.Select(c => new Category {CategoryName = c.Category, Id = c.Id});
         }
 
         public IEnumerable<Category> MapForumCategories(IEnumerable<ForumCategoryDto> dtos)
@@ -26,8 +25,7 @@ namespace PelriFen.Core.Service
             // Only the "&amp;" entity is decoded, so other HTML entities in forum titles stay as
             // they are. A null Title throws NullReferenceException when the sequence is
             // enumerated.
-            var categories = dtos.Select(c => new Category {CategoryName = c.Title.Replace("&amp;", "&"), Id = c.ForumId});
-            return categories;
+            return dtos.Select(c => new Category {CategoryName = c.Title.Replace("&amp;", "&"), Id = c.ForumId});
         }
 
         /// <summary>
@@ -82,14 +80,12 @@ namespace PelriFen.Core.Service
 
         public IEnumerable<NewsItemData> MapNewsItems(IEnumerable<NewsItemDataDto> dtos)
         {
-            var models = dtos.Select(dto => MapNewsItem(dto));
-            return models;
+            return dtos.Select(dto => MapNewsItem(dto));
         }
 
         public IEnumerable<ForumItemData> MapForumItems(IEnumerable<ForumItemDataDto> dtos)
         {
-            var models = dtos.Select(dto => MapForumItem(dto));
-            return models;
+            return dtos.Select(dto => MapForumItem(dto));
         }
 
         public LoginData MapLoginData(LoginDataDto dto)
