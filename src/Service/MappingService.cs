@@ -68,8 +68,8 @@ namespace PelriFen.Core.Service
                     Categories = cats
                 };
 
-                // CategoryGroupData is itself a collection of the same categories, which
-                // presumably suits grouped list binding; it holds the same items as Categories.
+                // CategoryGroupData is itself a collection, so a grouped list can bind to it; it
+                // holds the same items as Categories.
                 forumcat.AddRange(cats);
 
                 groups.Add(forumcat);

@@ -73,8 +73,7 @@ namespace PelriFen.Core.ViewModel
             try
             {
                 // Categories that are already loaded are never fetched again, so a repeated
-                // command does nothing. A null collection counts as empty if HasItems treats it
-                // that way.
+                // command does nothing. HasItems counts a null collection as empty.
                 if (NewsCategories.HasItems()) return;
 
                 IsLoading = true;
